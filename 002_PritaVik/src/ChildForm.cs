@@ -121,6 +121,18 @@ namespace PritaVik
                 catch (System.Exception) { }
             }
         }
+
+        /// <summary>
+        /// Puts the browser on the form, gives its pages this window as window.external and hooks
+        /// IE's new-window events.
+        /// </summary>
+        private void ChildForm_Load(object sender, EventArgs e)
+        {
+            this.browser.Dock = DockStyle.Fill;
+            this.Controls.Add(this.browser);
+            this.browser.ObjectForScripting = this;
+            this.browser.HookNewWindow(this.swd_NewWindow2, this.swd_NewWindow3);
+        }
         #endregion
 
    
@@ -324,6 +336,7 @@ namespace PritaVik
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Load += new System.EventHandler(this.ChildForm_Load);
+            this.Activated += new System.EventHandler(this.ChildForm_Activated);
             this.ResumeLayout(false);
         }
     }

@@ -101,6 +101,17 @@ namespace PritaVik
             }
         }
 
+        /// <summary>
+        /// Gives the pages this window as window.external, hooks IE's new-window events and
+        /// loads the launch page.
+        /// </summary>
+        private void DalraTor_Load(object sender, EventArgs e)
+        {
+            this.m_oMainWebBrowser.ObjectForScripting = this;
+            this.m_oMainWebBrowser.HookNewWindow(this.swd_NewWindow2, this.swd_NewWindow3);
+            this.SetupDalratorLocalWebsite();
+        }
+
         #endregion
 
         #region Public Methods
@@ -363,6 +374,7 @@ namespace PritaVik
             this.Text = "DalraTor Courseware";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
             this.Load += new System.EventHandler(this.DalraTor_Load);
+            this.Activated += new System.EventHandler(this.DalraTor_Activated);
             this.ResumeLayout(false);
         }
 

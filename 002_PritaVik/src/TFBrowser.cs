@@ -15,6 +15,22 @@ namespace PritaVik
             WebBrowserShortcutsEnabled = false;
         }
 
+        /// <summary>
+        /// Hooks IE's new-window events on the browser's ActiveX instance, which Mono's WebBrowser
+        /// lacks.
+        /// </summary>
+        public void HookNewWindow(SHDocVw.DWebBrowserEvents2_NewWindow2EventHandler oNewWindow2,
+            SHDocVw.DWebBrowserEvents2_NewWindow3EventHandler oNewWindow3)
+        {
+            try
+            {
+                SHDocVw.WebBrowser swd = (SHDocVw.WebBrowser)this.ActiveXInstance;
+                swd.NewWindow2 += oNewWindow2;
+                swd.NewWindow3 += oNewWindow3;
+            }
+            catch (NotSupportedException) { }
+        }
+
         #region QUIT Callback Code
 
         protected void OnQuit()
