@@ -34,20 +34,25 @@ namespace Tests
         [Fact]
         public void UninstallEmptiesTheWebsiteButItsUsersFolders()
         {
+            // The website beside the uninstaller is emptied, not one in the current folder.
+            string strWebsite = Path.Combine(Application.StartupPath, "website");
             string strDir = Run.TempDir();
-            Directory.CreateDirectory(strDir + "/website/lessons/images");
-            Directory.CreateDirectory(strDir + "/website/users");
+            Directory.CreateDirectory(strDir + "/website/lessons");
+            Directory.CreateDirectory(strWebsite + "/lessons/images");
+            Directory.CreateDirectory(strWebsite + "/users");
             for (int i = 0; i < 40; ++i)
             {
-                File.WriteAllText(strDir + "/website/lessons/page" + i + ".htm", "");
+                File.WriteAllText(strWebsite + "/lessons/page" + i + ".htm", "");
             }
-            File.WriteAllText(strDir + "/website/lessons/images/logo.gif", "");
-            File.WriteAllText(strDir + "/website/users/progress.xml", "kept");
+            File.WriteAllText(strWebsite + "/lessons/images/logo.gif", "");
+            File.WriteAllText(strWebsite + "/users/progress.xml", "kept");
 
             TorreMex.TorreMex oForm = Uninstall(strDir);
 
-            Assert.Equal(new[] { strDir + "/website/users" }, Directory.GetDirectories(strDir + "/website", "*", SearchOption.AllDirectories));
-            Assert.Equal(new[] { strDir + "/website/users/progress.xml" }, Directory.GetFiles(strDir + "/website", "*", SearchOption.AllDirectories));
+            Assert.True(Directory.Exists(strDir + "/website/lessons"));
+            Assert.Equal(new[] { strWebsite + "/users" }, Directory.GetDirectories(strWebsite, "*", SearchOption.AllDirectories));
+            Assert.Equal(new[] { strWebsite + "/users/progress.xml" }, Directory.GetFiles(strWebsite, "*", SearchOption.AllDirectories));
+            Directory.Delete(strWebsite, true);
             string strLog = File.ReadAllText(strDir + "/uninstall.log");
             Assert.Contains("website/users is required after Uninstall", strLog);
             Assert.Contains("Uninstaller returned: 0", strLog);
@@ -57,6 +62,21 @@ namespace Tests
             Assert.Equal("100 %", oForm.Controls["m_lblPercentage"].Text);
             Assert.Equal("Dalrator MBA Prep Courseware has been uninstalled successfully.", oForm.Controls["m_lblConfirmMsg"].Text);
             Assert.True(oForm.Visible);
+            oForm.Dispose();
+
+            // Without a cmd on the PATH msiexec cannot run, and the dialog says so.
+            string strPath = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", strDir);
+            try
+            {
+                oForm = Uninstall(strDir);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", strPath);
+            }
+            Assert.Contains("Failed to execute uninstaller", File.ReadAllText(strDir + "/uninstall.log"));
+            Assert.Equal("Dalrator MBA Prep Courseware could not be uninstalled.\nSee uninstall.log for details.", oForm.Controls["m_lblConfirmMsg"].Text);
             oForm.Dispose();
         }
 

@@ -30,6 +30,7 @@ namespace TorreMex {
         private int PROGRESS_STEP = 30;
         private int m_nFileCounter;
         private int m_nTotalFiles;
+        private int m_nUninstallerExitCode;
 
         // background task to clear the directory and uninstall active MSI
         private Thread m_thCleaner;
@@ -43,7 +44,8 @@ namespace TorreMex {
             // IncrementProgress.
             m_nFileCounter = 1;
 
-            g_strDirectoryToClean = ".\\website";
+            // The website folder lies beside the uninstaller, wherever it was started from.
+            g_strDirectoryToClean = Path.Combine(Application.StartupPath, "website");
 
             InitializeComponent();
 
@@ -114,7 +116,7 @@ namespace TorreMex {
             lsParams.Add("/uninstall");
             lsParams.Add(DALRATOR_PRODUCT_CODE);
             lsParams.Add("/passive");
-            StartMSIUninstaller("msiexec", lsParams);
+            m_nUninstallerExitCode = StartMSIUninstaller("msiexec", lsParams);
 
             ChangeDialogState(false);
         }
@@ -212,8 +214,10 @@ namespace TorreMex {
                 this.Enabled = false;
                 this.Visible = false;
             } else {
-                // show success message
-                m_lblConfirmMsg.Text = "Dalrator MBA Prep Courseware has been uninstalled successfully.";
+                // show the result
+                m_lblConfirmMsg.Text = (0 == m_nUninstallerExitCode) ?
+                    "Dalrator MBA Prep Courseware has been uninstalled successfully." :
+                    "Dalrator MBA Prep Courseware could not be uninstalled.\nSee uninstall.log for details.";
                 this.btnUninstall.Visible = false;
                 this.btnCancel.Text = "Close";
                 this.btnCancel.Enabled = true;

@@ -118,6 +118,7 @@ namespace PritaVik
             WebBrowser oWebBrowser = new WebBrowser();
             oWebBrowser.Navigate(m_strURL);
             Thread.Sleep(3000);//To give time for the Web-Page to be served by local Cassini
+            oWebBrowser.Dispose();
         }
         #endregion
 

@@ -49,7 +49,7 @@ namespace PritaVik
         {
             // For WM_PARENTNOTIFY the low word of WParam is the child's message; 0x2 is
             // WM_DESTROY.
-            int nLowWord = m.WParam.ToInt32() & 0xffff;
+            int nLowWord = (int)(m.WParam.ToInt64() & 0xffff);
 
             const int WM_PARENTNOTIFY = 0x0210;
 
