@@ -1,6 +1,6 @@
 // Stand-in for Cassini.Server, the local ASP.NET web server that the courseware starts: serves the
 // files under the physical path below the virtual path over HTTP on loopback (no ASP.NET: an .aspx
-// file is sent as it is). Written from its callers in 002_PritaVik.
+// file is sent as it is). Written from its callers in PritaVik.
 using System;
 using System.IO;
 using System.Net;
