@@ -274,26 +274,25 @@ namespace TorreMex {
             try {
                 string strArgument = "";
                 foreach (string param in listParam) {
-                    string strTemp = param;
-                    strArgument += strTemp + " ";
+                    strArgument += param + " ";
                 }
 
                 // Run through cmd /c so msiexec is resolved from the PATH; the trailing space
                 // after the last argument is harmless.
                 strCommand = "@/c " + strCommand + " " + strArgument;
-                ProcessStartInfo ProcessInfo = new ProcessStartInfo("cmd");
-                ProcessInfo.Arguments = strCommand;
-                ProcessInfo.UseShellExecute = true;
-                ProcessInfo.RedirectStandardOutput = false;
-                ProcessInfo.RedirectStandardError = false;
-                ProcessInfo.CreateNoWindow = true;
-                ProcessInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                ProcessStartInfo startInfo = new ProcessStartInfo("cmd");
+                startInfo.Arguments = strCommand;
+                startInfo.UseShellExecute = true;
+                startInfo.RedirectStandardOutput = false;
+                startInfo.RedirectStandardError = false;
+                startInfo.CreateNoWindow = true;
+                startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
-                System.Diagnostics.Process Process = Process.Start(ProcessInfo);
+                Process process = Process.Start(startInfo);
                 // Waits for msiexec to finish so the success message appears only after removal.
-                Process.WaitForExit();
-                nExitCode = Process.ExitCode;
-                Process.Close();
+                process.WaitForExit();
+                nExitCode = process.ExitCode;
+                process.Close();
                 LogEntry("\nUninstaller returned: " + nExitCode);
 
                 GC.Collect();
